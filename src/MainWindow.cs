@@ -310,9 +310,8 @@ namespace MPCHCtest
 
 		private void _LogEvent(string text)
 		{
-			// Newest entry goes on top; "hh" is a 12-hour clock with no AM/PM, so 14:05:09 logs as
-			// "02:05:09: ".
-			lsbEvents.Items.Insert(0, DateTime.Now.ToString("hh:mm:ss: ") + text);
+			// Newest entry goes on top, stamped with the 24-hour time, e.g. "14:05:09: ".
+			lsbEvents.Items.Insert(0, DateTime.Now.ToString("HH:mm:ss: ") + text);
 			// Keeps the newest entry in view after the insert.
 			lsbEvents.TopIndex = 0;
 		}
@@ -469,9 +468,9 @@ namespace MPCHCtest
 
 		private void cmbPlayingSubtitle_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			// Row 0 is "(None)" and is never sent; choosing it does not change the controller's
-			// subtitle selection.
-			if (!_refreshing[mpchcApp.MediaSubtitleTracks] && cmbPlayingSubtitle.SelectedIndex > 0)
+			// Row 0 is "(None)" and is sent as -1, which turns the subtitles off; rows from 1 up
+			// are the tracks.
+			if (!_refreshing[mpchcApp.MediaSubtitleTracks] && cmbPlayingSubtitle.SelectedIndex >= 0)
 				// We need to offset the index by one, because our combobox includes
 				// the "no subtitle track selected" ((None)) as an option in the zeroeth
 				// position; while the controller doesn't view the default as a selectable

@@ -40,6 +40,7 @@ static class Tests
 		Run("the Playback title follows the position", PositionFollows);
 		Run("playlist Add, Select, Remove, Start, Refresh and Clear", PlaylistButtons);
 		Run("choosing tracks switches the player's tracks", TracksSwitch);
+		Run("subtitles \"(None)\" turns the player's subtitles off", SubtitlesOff);
 		Run("Close MPC-HC ends the player, then the sample", CloseMpcHc);
 		Run("closing the window ends the player", ClosingEndsPlayer);
 		Run("the event log's Clear empties it", LogClear);
@@ -194,6 +195,17 @@ static class Tests
 			Control<ComboBox>(window, "cmbPlayingSubtitle").SelectedIndex = 2;
 			AskPlayer(window);
 			Check(Selected(window, "cmbPlayingAudio") == 2 && Selected(window, "cmbPlayingSubtitle") == 2, "the player's tracks");
+		});
+	}
+
+	static void SubtitlesOff()
+	{
+		Connected(window =>
+		{
+			Play(window, clip);									// A subtitle is on.
+			Control<ComboBox>(window, "cmbPlayingSubtitle").SelectedIndex = 0;
+			AskPlayer(window);
+			Check(Items(window, "cmbPlayingSubtitle") == "(None),clip.ass,clip.srt" && Selected(window, "cmbPlayingSubtitle") == 0, "the player's subtitles are off");
 		});
 	}
 
