@@ -130,7 +130,8 @@ static class Tests
 			Play(window, clip);
 			Click(window, "btnPlaybackPause");					// The position stands still.
 			WaitFor(() => Log(window).StartsWith("Paused,"), "Paused");
-			Thread.Sleep(300);
+			DateTime settled = DateTime.Now.AddSeconds(0.6);		// Answers sent before the pause come in.
+			WaitFor(() => DateTime.Now > settled, "the position to settle");
 			int start = Position(window);
 			Click(window, "btnPlaybackForward");
 			WaitFor(() => Position(window) == start + 5, "5 s on from " + start);
