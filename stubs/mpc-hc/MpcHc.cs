@@ -293,12 +293,13 @@ public class MpcHc : Form
 	static List<string> Beside(string file, string extensions)
 	{
 		List<string> found = new List<string>();
+		string[] wanted = extensions.Split(' ');
 		string folder = Path.GetDirectoryName(file);
 		if (!Directory.Exists(folder))
 			return found;
 		foreach (string path in Directory.GetFiles(folder))
 			if (Path.GetFileNameWithoutExtension(path) == Path.GetFileNameWithoutExtension(file)
-				&& Array.IndexOf(extensions.Split(' '), Path.GetExtension(path).ToLowerInvariant()) >= 0)
+				&& Array.IndexOf(wanted, Path.GetExtension(path).ToLowerInvariant()) >= 0)
 				found.Add(Path.GetFileName(path));
 		found.Sort(StringComparer.Ordinal);
 		return found;
