@@ -177,12 +177,12 @@ namespace SeelWorks.MPCHC
 		}
 
 		/// <summary>
-		/// Asks MPC-HC to exit; does nothing when not connected. AppExited follows when it has.
+		/// Asks MPC-HC to exit; does nothing when not connected, as Send sends nothing then.
+		/// AppExited follows when it has.
 		/// </summary>
 		public void AppExit()
 		{
-			if (_player != IntPtr.Zero)
-				Send(CMD_CLOSEAPP, "");
+			Send(CMD_CLOSEAPP, "");
 		}
 
 		#endregion
