@@ -362,7 +362,9 @@ namespace MPCHCtest
 			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\MPC-HC\MPC-HC\FileFormats"))
 			{
 				// OK now that we have the extensions, convert it into a legit file Open filter.
-				string[] extensions = key.GetValueNames();
+				// With no key (MPC-HC never installed or run) there are none, and only the
+				// "All Media Files" and "All Files" entries remain.
+				string[] extensions = key == null ? new string[0] : key.GetValueNames();
 				// Sorting the value names fixes the order of the per-format entries in the dialog.
 				Array.Sort(extensions);
 				foreach (string type in extensions)

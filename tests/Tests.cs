@@ -31,7 +31,7 @@ static class Tests
 		File.WriteAllText(Path.Combine(media, "clip.srt"), "1\n00:00:00,000 --> 00:00:01,000\nHello\n");
 		File.WriteAllText(Path.Combine(media, "clip.ass"), "");
 
-		Run("start: the window opens with a filter of the registered formats, rar skipped", StartShowsFilter);
+		Run("start: the window opens with a filter of the registered formats, rar skipped, or of none", StartShowsFilter);
 		Run("Open MPC-HC connects", OpenConnects);
 		Run("Play File shows the log, Now Playing, tracks and playlist", PlayFileShowsEverything);
 		Run("Play, Pause and Stop change the state and the buttons", PlayPauseStop);
@@ -83,6 +83,26 @@ static class Tests
 				+ "|AVI Files (*.avi)|*.avi|Matroska Files (*.mkv, *.mka)|*.mkv;*.mka|MP3 Files (*.mp3)|*.mp3"
 				+ "|MP4 Files (*.mp4, *.m4v)|*.mp4;*.m4v|MPEG Files (*.mpg, *.mpeg, *.mpe)|*.mpg;*.mpeg;*.mpe"
 				+ "|OGG Files (*.ogg, *.oga)|*.ogg;*.oga|WAV Files (*.wav)|*.wav|All Files (*.*)|*.*", filter);
+		}
+
+		// Before the player has ever registered its formats the window still opens, with the two
+		// catch-all entries alone.
+		const string formats = @"SOFTWARE\MPC-HC\MPC-HC\FileFormats";
+		Dictionary<string, object> saved = new Dictionary<string, object>();
+		using (RegistryKey key = Registry.CurrentUser.OpenSubKey(formats))
+			foreach (string name in key.GetValueNames())
+				saved[name] = key.GetValue(name);
+		Registry.CurrentUser.DeleteSubKeyTree(formats);
+		try
+		{
+			using (MainWindow window = new MainWindow())
+				Check(((OpenFileDialog)Field(window, "_open")).Filter == "All Media Files (*.?)||All Files (*.*)|*.*", "filter without formats");
+		}
+		finally
+		{
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(formats))
+				foreach (KeyValuePair<string, object> value in saved)
+					key.SetValue(value.Key, value.Value);
 		}
 	}
 
