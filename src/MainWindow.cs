@@ -334,9 +334,11 @@ namespace MPCHCtest
 				mpchcApp.MediaSkipForward();
 			if (sender == btnPlaybackBackward)
 				mpchcApp.MediaSkipBackward();
-			if (sender == btnPlaybackNext)
+			// Next and Previous stay within the playlist; the controller refuses an index it
+			// doesn't hold.
+			if (sender == btnPlaybackNext && mpchcApp.MediaPlaylist.SelectedIndex < mpchcApp.MediaPlaylist.Count - 1)
 				mpchcApp.MediaPlaylist.SelectedIndex++;
-			if (sender == btnPlaybackPrevious)
+			if (sender == btnPlaybackPrevious && mpchcApp.MediaPlaylist.SelectedIndex > 0)
 				mpchcApp.MediaPlaylist.SelectedIndex--;
 		}
 
@@ -432,8 +434,9 @@ namespace MPCHCtest
 			// Remove file from the playlist, and refresh the Playlist UI.
 			int index = lsbPlaylist.SelectedIndex;
 			// Removes by the list box row index. Rows line up with playlist positions because
-			// _RefreshPlaylist adds one row per item in order.
-			mpchcApp.MediaPlaylist.Remove(index);
+			// _RefreshPlaylist adds one row per item in order. With no row chosen nothing is removed.
+			if (index >= 0)
+				mpchcApp.MediaPlaylist.Remove(index);
 			_RefreshPlaylist();
 		}
 

@@ -36,7 +36,7 @@ static class Tests
 		Run("Play File shows the log, Now Playing, tracks and playlist", PlayFileShowsEverything);
 		Run("Play, Pause and Stop change the state and the buttons", PlayPauseStop);
 		Run("skip forward and backward move the position", Skip);
-		Run("Next and Previous play the neighbouring items", NextPrevious);
+		Run("Next and Previous play the neighbouring items, and stay at the ends", NextPrevious);
 		Run("the Playback title follows the position", PositionFollows);
 		Run("playlist Add, Select, Remove, Start, Refresh and Clear", PlaylistButtons);
 		Run("choosing tracks switches the player's tracks", TracksSwitch);
@@ -168,8 +168,11 @@ static class Tests
 			Controller(window).MediaPlaylist.Add(second);
 			Click(window, "btnPlaybackNext");
 			WaitFor(() => Text(window, "txtPlayingFilename") == second, "the next item");
+			Click(window, "btnPlaybackNext");					// Past the last item: stays.
 			Click(window, "btnPlaybackPrevious");
 			WaitFor(() => Text(window, "txtPlayingFilename") == clip, "the previous item");
+			Click(window, "btnPlaybackPrevious");				// Before the first item: stays.
+			Check(Controller(window).MediaPlaylist.SelectedIndex == 0, "still the first item");
 		});
 	}
 
@@ -190,6 +193,8 @@ static class Tests
 			Controller(window).MediaPlaylist.Add(second);		// What Add... does with the dialog's file.
 			Click(window, "btnPlaylistRefresh");
 			Check(Items(window, "lsbPlaylist") == "> " + clip + "," + second, "added");
+			Click(window, "btnPlaylistRemove");					// No row chosen: nothing goes.
+			Check(Items(window, "lsbPlaylist") == "> " + clip + "," + second, "nothing removed");
 			Control<ListBox>(window, "lsbPlaylist").SelectedIndex = 1;
 			Click(window, "btnPlaylistSelect");
 			WaitFor(() => Text(window, "txtPlayingFilename") == second, "the selected item plays");
