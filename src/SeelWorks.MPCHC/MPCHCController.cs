@@ -265,7 +265,7 @@ namespace SeelWorks.MPCHC
 			try
 			{
 				COPYDATASTRUCT data = new COPYDATASTRUCT();
-				data.dwData = new IntPtr((long)command);
+				data.dwData = new IntPtr(command);
 				data.cbData = bytes.Length;
 				data.lpData = pinned.AddrOfPinnedObject();
 				SendMessage(_player, WM_COPYDATA, _window.Handle, ref data);

@@ -264,7 +264,7 @@ public class MpcHc : Form
 		byte[] bytes = Encoding.Unicode.GetBytes(text + "\0");
 		GCHandle pinned = GCHandle.Alloc(bytes, GCHandleType.Pinned);
 		COPYDATASTRUCT data = new COPYDATASTRUCT();
-		data.dwData = new IntPtr((long)command);
+		data.dwData = new IntPtr(command);
 		data.cbData = bytes.Length;
 		data.lpData = pinned.AddrOfPinnedObject();
 		SendMessage(_host, WM_COPYDATA, Handle, ref data);
