@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -289,7 +290,7 @@ namespace SeelWorks.MPCHC
 		/// </summary>
 		internal static string[] Split(string text)
 		{
-			System.Collections.Generic.List<string> parts = new System.Collections.Generic.List<string>();
+			List<string> parts = new List<string>();
 			StringBuilder part = new StringBuilder();
 			for (int i = 0; i < text.Length; i++)
 			{
